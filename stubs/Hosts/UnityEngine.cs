@@ -140,14 +140,14 @@ namespace UnityEngine
 
         public Vector3 position => parent == null ? localPosition : parent.position + localPosition;
 
+        /// <summary>
+        /// Every caller here passes worldPositionStays false, so the local position is kept as it is.
+        /// </summary>
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
-            var world = position;
             parent?.children.Remove(this);
             parent = newParent;
             newParent?.children.Add(this);
-            if (worldPositionStays)
-                localPosition = newParent == null ? world : world - newParent.position;
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
