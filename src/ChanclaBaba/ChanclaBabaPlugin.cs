@@ -85,10 +85,10 @@ namespace ChanclaBaba
                 var shared = customItem.ItemDrop.m_itemData.m_shared;
                 shared.m_icons = new[] { icon };
                 shared.m_maxQuality = 1;
-                ConfigureDamage(shared.m_damages);
+                ConfigureDamage(ref shared.m_damages);
                 // Per-level damage is cleared, and with max quality 1 the damage stays at exactly
                 // one point per type.
-                ClearDamage(shared.m_damagesPerLevel);
+                ClearDamage(ref shared.m_damagesPerLevel);
 
                 if (!TryCopyLightningEffects(shared))
                     Logger.LogWarning("No se encontró el arma eléctrica nórdica; el daño de rayo seguirá activo sin su VFX.");
@@ -145,7 +145,7 @@ namespace ChanclaBaba
             return true;
         }
 
-        private static void ConfigureDamage(HitData.DamageTypes damage)
+        private static void ConfigureDamage(ref HitData.DamageTypes damage)
         {
             // The untyped base damage is zeroed so each of the ten typed damages contributes
             // exactly 1.
@@ -162,7 +162,7 @@ namespace ChanclaBaba
             damage.m_spirit = 1f;
         }
 
-        private static void ClearDamage(HitData.DamageTypes damage)
+        private static void ClearDamage(ref HitData.DamageTypes damage)
         {
             damage.m_damage = 0f;
             damage.m_blunt = 0f;

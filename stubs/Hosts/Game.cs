@@ -31,7 +31,7 @@ public class ItemDrop : MonoBehaviour
 public class HitData
 {
     [Serializable]
-    public class DamageTypes
+    public struct DamageTypes
     {
         public float m_damage;
         public float m_blunt;
