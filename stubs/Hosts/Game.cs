@@ -18,8 +18,8 @@ public class ItemDrop : MonoBehaviour
         {
             public Sprite[] m_icons = new Sprite[0];
             public int m_maxQuality = 1;
-            public HitData.DamageTypes m_damages = new HitData.DamageTypes();
-            public HitData.DamageTypes m_damagesPerLevel = new HitData.DamageTypes();
+            public HitData.DamageTypes m_damages;
+            public HitData.DamageTypes m_damagesPerLevel;
             public Attack m_attack = new Attack();
             public Attack m_secondaryAttack = new Attack();
             public GameObject m_spawnOnHit;
