@@ -261,7 +261,7 @@ namespace ChanclaBaba
             // Outline in normalized units: x runs 0..1 from the grip toward the toe and y is
             // half-width as a fraction of length; the points go in order around the rim, which the
             // fan triangulation in AddPrism relies on.
-            var heelOutline = new[]
+            var soleOutline = new[]
             {
                 new Vector2(0.00f, -0.105f), new Vector2(0.04f, -0.145f), new Vector2(0.18f, -0.165f),
                 new Vector2(0.46f, -0.180f), new Vector2(0.72f, -0.225f), new Vector2(0.91f, -0.245f),
@@ -273,7 +273,7 @@ namespace ChanclaBaba
             // The sole is 0.2 of the old mesh's length; for example, a 2-unit spear mesh gives a
             // 0.4-unit sandal, with a depth offset of 0.4 × 0.038 ≈ 0.015.
             var length = Component(bounds.size, axis) * ModelScale;
-            AddPrism(vertices, triangles, axis, center, origin, direction, length, heelOutline, 0f,
+            AddPrism(vertices, triangles, axis, center, origin, direction, length, soleOutline, 0f,
                 length * 0.038f);
             var mesh = new Mesh { name = "Extrema_ChanclaDeBaba_Sole" };
             mesh.vertices = vertices.ToArray();
