@@ -177,9 +177,9 @@ namespace ChanclaBaba
             damage.m_spirit = 0f;
         }
 
-        private static bool ReplaceVisualWithChancla(GameObject itemPrefab)
+        private static bool ReplaceVisualWithChancla(GameObject prefab)
         {
-            var filter = FindLargestMesh(itemPrefab);
+            var filter = FindLargestMesh(prefab);
             if (filter == null || filter.sharedMesh == null) return false;
             var bounds = filter.sharedMesh.bounds;
             var axis = LongestAxis(bounds.size);
@@ -189,7 +189,7 @@ namespace ChanclaBaba
             if (length < 0.01f) return false;
             // Walks up from the mesh toward the root looking for an "attach" transform; if none is
             // found, the prefab root serves as the grip.
-            var gripAnchor = FindGripAnchor(filter.transform, itemPrefab.transform);
+            var gripAnchor = FindGripAnchor(filter.transform, prefab.transform);
             var gripLocal = filter.transform.InverseTransformPoint(gripAnchor.position);
             var gripCoordinate = Component(gripLocal, axis);
             var distanceToMin = Mathf.Abs(gripCoordinate - Component(bounds.min, axis));
@@ -209,13 +209,13 @@ namespace ChanclaBaba
             renderer.sharedMaterial = CreateMaterial(fallback, "ChanclaBaba_Sole",
                 new Color(0.94f, 0.61f, 0.17f, 1f), 0.08f, 0.35f);
 
-            foreach (var otherRenderer in itemPrefab.GetComponentsInChildren<MeshRenderer>(true))
+            foreach (var otherRenderer in prefab.GetComponentsInChildren<MeshRenderer>(true))
             {
                 // Leaves only the new sole visible; the straps are added afterwards and keep their
                 // own renderer.
                 if (otherRenderer != renderer) otherRenderer.enabled = false;
             }
-            foreach (var skinnedRenderer in itemPrefab.GetComponentsInChildren<SkinnedMeshRenderer>(true))
+            foreach (var skinnedRenderer in prefab.GetComponentsInChildren<SkinnedMeshRenderer>(true))
                 skinnedRenderer.enabled = false;
             AddStraps(filter, bounds, axis, center, gripCoordinate, direction, fallback);
             return true;
@@ -233,11 +233,11 @@ namespace ChanclaBaba
             return prefabRoot;
         }
 
-        private static MeshFilter FindLargestMesh(GameObject itemPrefab)
+        private static MeshFilter FindLargestMesh(GameObject prefab)
         {
             MeshFilter best = null;
             var bestVolume = 0f;
-            foreach (var filter in itemPrefab.GetComponentsInChildren<MeshFilter>(true))
+            foreach (var filter in prefab.GetComponentsInChildren<MeshFilter>(true))
             {
                 if (filter.sharedMesh == null) continue;
                 var size = filter.sharedMesh.bounds.size;
