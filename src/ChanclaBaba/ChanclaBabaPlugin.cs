@@ -293,11 +293,11 @@ namespace ChanclaBaba
             var vertices = new List<Vector3>();
             var triangles = new List<int>();
             var length = Component(bounds.size, axis) * ModelScale;
-            var depthCenter = length * 0.038f;
+            var soleTop = length * 0.038f;
             var halfDepth = length * 0.016f;
-            // Straps sit on the top face of the sole, 0.7 of their half-depth above the sole's
-            // center depth, so they rise partly out of it instead of sinking in.
-            var strapDepth = depthCenter + halfDepth * 0.7f;
+            // Straps sit on the top face of the sole, 0.7 of their half-depth above it, so they
+            // rise partly out of it instead of sinking in.
+            var strapDepth = soleTop + halfDepth * 0.7f;
             AddBand(vertices, triangles, axis, center, origin, direction, length,
                 new Vector2(0.31f, -0.155f), new Vector2(0.69f, -0.025f), 0.030f, strapDepth, halfDepth);
             AddBand(vertices, triangles, axis, center, origin, direction, length,
