@@ -183,7 +183,7 @@ namespace ChanclaBaba
             if (filter == null || filter.sharedMesh == null) return false;
             var bounds = filter.sharedMesh.bounds;
             var axis = LongestAxis(bounds.size);
-            var length = Component(bounds.size, axis);
+            var length = AxisComponent(bounds.size, axis);
             // A mesh under 0.01 units long would give a sole too small to see, so the base model
             // is kept instead.
             if (length < 0.01f) return false;
@@ -191,9 +191,9 @@ namespace ChanclaBaba
             // found, the prefab root serves as the grip.
             var gripAnchor = FindGripAnchor(filter.transform, prefab.transform);
             var gripLocal = filter.transform.InverseTransformPoint(gripAnchor.position);
-            var gripCoordinate = Component(gripLocal, axis);
-            var distanceToMin = Mathf.Abs(gripCoordinate - Component(bounds.min, axis));
-            var distanceToMax = Mathf.Abs(Component(bounds.max, axis) - gripCoordinate);
+            var gripCoordinate = AxisComponent(gripLocal, axis);
+            var distanceToMin = Mathf.Abs(gripCoordinate - AxisComponent(bounds.min, axis));
+            var distanceToMax = Mathf.Abs(AxisComponent(bounds.max, axis) - gripCoordinate);
             // The sole grows toward the farther end of the old mesh from the grip, so the toe
             // points away from the hand whichever way the source model was built.
             var direction = distanceToMax >= distanceToMin ? 1f : -1f;
@@ -272,7 +272,7 @@ namespace ChanclaBaba
             };
             // The sole is 0.2 of the old mesh's length; for example, a 2-unit spear mesh gives a
             // 0.4-unit sandal, with a depth offset of 0.4 × 0.038 ≈ 0.015.
-            var length = Component(bounds.size, axis) * ModelScale;
+            var length = AxisComponent(bounds.size, axis) * ModelScale;
             AddPrism(vertices, triangles, axis, center, origin, direction, length, soleOutline, 0f,
                 length * 0.038f);
             var mesh = new Mesh { name = "Extrema_ChanclaDeBaba_Sole" };
@@ -292,7 +292,7 @@ namespace ChanclaBaba
             var strapsRenderer = strapsObject.AddComponent<MeshRenderer>();
             var vertices = new List<Vector3>();
             var triangles = new List<int>();
-            var length = Component(bounds.size, axis) * ModelScale;
+            var length = AxisComponent(bounds.size, axis) * ModelScale;
             var soleTop = length * 0.038f;
             var halfDepth = length * 0.016f;
             // Straps sit on the top face of the sole, 0.7 of their half-depth above it, so they
@@ -464,7 +464,7 @@ namespace ChanclaBaba
             return size.x >= size.y && size.x >= size.z ? 0 : size.y >= size.z ? 1 : 2;
         }
 
-        private static float Component(Vector3 value, int axis)
+        private static float AxisComponent(Vector3 value, int axis)
         {
             return axis == 0 ? value.x : axis == 1 ? value.y : value.z;
         }
